@@ -97,7 +97,7 @@ namespace FullVirusPanic
         }
         public override void draw()
         {
-            mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             mSpriteBatch.Draw(texture, new Rectangle((int)(pos.X), (int)(pos.Y), texture.Width, texture.Height), new Rectangle(0, 0, texture.Width, texture.Height), color, Rotation, RotationOrigin, SpriteEffects.None, 0.0f);
             mSpriteBatch.End();
             base.draw();

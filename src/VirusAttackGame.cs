@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 
 namespace FullVirusPanic
 {
@@ -162,6 +161,8 @@ namespace FullVirusPanic
         public VirusAttackGame()
         {
             graphics = new GraphicsDeviceManager(this);
+            graphics.PreferredBackBufferWidth = 800;
+            graphics.PreferredBackBufferHeight = 600;
             // Initialize and LoadGraphicsContent use this manager until LoadGraphicsContent
             // replaces it with a new one.
             content = new ContentManager(Services);
@@ -233,9 +234,8 @@ namespace FullVirusPanic
             base.Initialize();
         }
 
-        protected override void LoadGraphicsContent(bool loadAllContent)
+        protected override void LoadContent()
         {
-            if (loadAllContent)
             {
                 // This new manager drops whatever the constructor's manager loaded. Everything
                 // that follows, including the sprites' loadGraphics calls, loads through Content.
@@ -290,9 +290,8 @@ namespace FullVirusPanic
 
         }
 
-        protected override void UnloadGraphicsContent(bool unloadAllContent)
+        protected override void UnloadContent()
         {
-            if (unloadAllContent == true)
             {
                 content.Unload();
                 mSpriteBatch.Dispose();
@@ -689,7 +688,7 @@ namespace FullVirusPanic
 
         private void drawScreen(Texture2D texture, Color col)
         {
-            mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             mSpriteBatch.Draw(texture, new Rectangle(0, 0, Window.ClientBounds.Width, Window.ClientBounds.Height), col);
             mSpriteBatch.End();
         }

@@ -208,7 +208,7 @@ namespace FullVirusPanic
 
         public override void draw()
         {
-            mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            mSpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             mSpriteBatch.Draw(
                 texture,
                 new Rectangle(
