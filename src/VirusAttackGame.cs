@@ -171,6 +171,9 @@ namespace FullVirusPanic
         }
         protected override void Initialize()
         {
+            // MonoGame sizes the window only in base.Initialize, and the code below reads its size.
+            Window.BeginScreenDeviceChange(false);
+            Window.EndScreenDeviceChange(Window.ScreenDeviceName, graphics.PreferredBackBufferWidth, graphics.PreferredBackBufferHeight);
             // The fonts are built here, before any graphics device content exists.
             // LoadGraphicsContent must call Reset on each font before it can draw.
             settings = new Settings();
