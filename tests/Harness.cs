@@ -31,6 +31,7 @@ public abstract class GameHarness : IDisposable
 
     protected void Start()
     {
+        Stop();
         // What a new process starts with.
         VirusAttackGame.state = 0;
         VirusAttackGame.panicLevel = 1;
@@ -106,12 +107,18 @@ public abstract class GameHarness : IDisposable
         }
     }
 
-    public void Dispose()
+    void Stop()
     {
         Hold();
         game?.Dispose();
+        game = null;
         // Disposing a game shuts OpenAL down for good unless the sound system is marked new again.
         typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+    }
+
+    public void Dispose()
+    {
+        Stop();
         Directory.SetCurrentDirectory(Path.GetTempPath());
         Directory.Delete(dir, true);
     }
