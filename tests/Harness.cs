@@ -93,6 +93,18 @@ public abstract class GameHarness : IDisposable
         return Field<LinkedList<VirusCell>>(chain, "vChain").First.Value;
     }
 
+    /// <summary>Spawns into a top chain a row at a time until it holds length viruses.</summary>
+    protected void Grow(int column, int length)
+    {
+        VirusChain chain = VirusSpawner.topRoots[column];
+        while (chain.count() < length)
+        {
+            if (!chain.isBroken())
+                Spawn(column, 0);
+            Frames(1);
+        }
+    }
+
     /// <summary>Charges fully, then launches the defender along the top row from just left of a column, facing right.</summary>
     protected void Sweep(int column, int frames)
     {

@@ -4,6 +4,7 @@ using System.Reflection;
 using FullVirusPanic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -88,30 +89,46 @@ public class JobTests : GameHarness
         Assert.NotEqual(before, Defender.Pos);
     }
 
+    byte Darkest(int frames)
+    {
+        byte darkest = 255;
+        for (int i = 0; i < frames; i++)
+        {
+            Frames(1);
+            darkest = Math.Min(darkest, VirusAttackGame.bgColor.R);
+        }
+        return darkest;
+    }
+
     [Fact]
-    public void VirusesSpawnAndChainsGrowToSevenWhileTheBackgroundPulses()
+    public void VirusesSpawnAndChainsGrowToSevenWhileTheBackgroundPulsesDeeper()
     {
         Play();
         Frames(29);
         Assert.Equal(0, VirusCount());
         Frames(1);
         Assert.Equal(1, VirusCount());
+        Frames(100);
+        Assert.Equal(230, Darkest(100));
 
         VirusChain chain = VirusSpawner.topRoots[0];
         VirusCell first = Spawn(0, 0);
         int before = chain.count();
-        Assert.Equal(25, first.destination.Y);
         Assert.Equal(-17, first.Pos.Y);
-        while (chain.count() < 7)
-        {
-            if (!chain.isBroken())
-                Spawn(0, 0);
-            Frames(1);
-        }
-        Assert.Equal(25 + (7 - before) * 42, first.destination.Y);
+        Assert.Equal(25, first.destination.Y);
+        Grow(0, 6);
+        Assert.Equal(25 + (6 - before) * 42, first.destination.Y);
         Frames(60);
-        Assert.Equal(7, chain.count());
+        Assert.True(VirusAttackGame.dangerVirusIsClose);
+        Assert.False(VirusAttackGame.dangerRedPathBlocked);
+        Assert.Equal(195, Darkest(60));
+        Grow(0, 7);
+        Frames(42);
+        Assert.False(VirusAttackGame.dangerVirusIsClose);
         Assert.True(VirusAttackGame.dangerRedPathBlocked);
+        Assert.Equal(155, Darkest(20));
+        Assert.False(chain.spawn(Field<Texture2D[]>(game, "virusTexture"), Field<Texture2D[]>(game, "explodingTextureArray"), 0));
+        Assert.Equal(7, chain.count());
     }
 
     [Fact]

@@ -147,7 +147,7 @@ public class RuleTests : GameHarness
     }
 
     [Fact]
-    public void ChainRefusesSpawnsWhileMovingOrFullAndClosesTheGapOnAKill()
+    public void ChainRefusesSpawnsWhileMovingAndClosesTheGapOnAKill()
     {
         Play();
         VirusChain chain = VirusSpawner.topRoots[6];
@@ -164,53 +164,6 @@ public class RuleTests : GameHarness
         Assert.True(newest.isDead);
         Assert.Equal(25, middle.destination.Y);
         Assert.Equal(67, oldest.destination.Y);
-        while (chain.count() < 7)
-        {
-            if (!chain.isBroken())
-                Spawn(6, 0);
-            Frames(1);
-        }
-        Frames(42);
-        Assert.False(chain.isBroken());
-        Assert.False(chain.spawn(textures, exploding, 0));
-        Assert.Equal(7, chain.count());
-    }
-
-    byte Darkest(int frames)
-    {
-        byte darkest = 255;
-        for (int i = 0; i < frames; i++)
-        {
-            Frames(1);
-            darkest = Math.Min(darkest, VirusAttackGame.bgColor.R);
-        }
-        return darkest;
-    }
-
-    [Fact]
-    public void SpawnerFlagsChainsOfSixAndSevenAndTheBackgroundPulsesDeeper()
-    {
-        Play();
-        VirusAttackGame.virusSpawnRate = int.MaxValue;
-        Frames(100);
-        Assert.Equal(230, Darkest(100));
-        VirusChain chain = VirusSpawner.topRoots[0];
-        while (chain.count() < 6)
-        {
-            if (!chain.isBroken())
-                Spawn(0, 0);
-            Frames(1);
-        }
-        Frames(60);
-        Assert.True(VirusAttackGame.dangerVirusIsClose);
-        Assert.False(VirusAttackGame.dangerRedPathBlocked);
-        Assert.Equal(195, Darkest(60));
-        Frames(42);
-        Spawn(0, 0);
-        Frames(20);
-        Assert.False(VirusAttackGame.dangerVirusIsClose);
-        Assert.True(VirusAttackGame.dangerRedPathBlocked);
-        Assert.Equal(155, Darkest(20));
     }
 
     [Fact]
