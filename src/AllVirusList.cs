@@ -61,7 +61,7 @@ namespace FullVirusPanic
             VirusCell[] vArray = new VirusCell[allvirus.Count];
             allvirus.CopyTo(vArray);
 
-            for (int i = 0; i < allvirus.Count; i++)
+            for (int i = 0; i < vArray.Length; i++)
             {
                 vArray[i].update();
             }

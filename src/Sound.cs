@@ -20,7 +20,7 @@ namespace FullVirusPanic
         {
             Cue cue;
             cue = soundbank.GetCue(name);
-            soundbank.PlayCue(name);
+            cue.Play();
             return cue;
         }
 

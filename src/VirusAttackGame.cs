@@ -71,6 +71,7 @@ namespace FullVirusPanic
 
         
         static KeyboardState keyState;
+        static KeyboardState prevKeyState;
         public static AllVirusList VirusList
         {
             get { return virusList; }
@@ -315,11 +316,12 @@ namespace FullVirusPanic
                 iFrames = 0;
                 Elapsed = 0;
             }
+            prevKeyState = keyState;
             keyState = Keyboard.GetState();
             // GameKeyHelper must see this frame's keyboard before any OnRelease flag is read
             // below.
             GameKeyHelper.update(KeyState);
-            if (keyState.IsKeyDown(Keys.RightAlt) && keyState.IsKeyDown(Keys.Enter))
+            if (keyState.IsKeyDown(Keys.RightAlt) && keyState.IsKeyDown(Keys.Enter) && !(prevKeyState.IsKeyDown(Keys.RightAlt) && prevKeyState.IsKeyDown(Keys.Enter)))
             {
                 graphics.ToggleFullScreen();
             }

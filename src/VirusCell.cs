@@ -84,8 +84,8 @@ namespace FullVirusPanic
 
         public override void update()
         {
-            // Each axis moves a fixed step of speed times coef per update, whatever the remaining
-            // distance.
+            // Each axis off its target moves a fixed step of speed times coef per update, whatever
+            // the remaining distance.
             if (Pos.Y != destination.Y || Pos.X != destination.X)
             {
                 float xD = destination.X - pos.X;
@@ -93,7 +93,7 @@ namespace FullVirusPanic
                 {
                     xD = mHorizontalSpeed;
                 }
-                else
+                else if (xD < 0)
                 {
                     xD = -mHorizontalSpeed;
                 }
@@ -102,7 +102,7 @@ namespace FullVirusPanic
                 {
                     yD = mVerticalSpeed;
                 }
-                else
+                else if (yD < 0)
                 {
                     yD = -mVerticalSpeed;
                 }

@@ -87,6 +87,12 @@ public class JobTests : GameHarness
         Frames(1);
         Assert.Equal(10 * 0.17f - 0.4f, Defender.currentSpeed, 3);
         Assert.NotEqual(before, Defender.Pos);
+
+        // The cue Sound.Play hands back is the one playing, so Sound.Stop stops it.
+        Cue charge = Sound.Play("charge");
+        Assert.True(charge.IsPlaying);
+        Sound.Stop(charge);
+        Assert.True(charge.IsStopped);
     }
 
     byte Darkest(int frames)
@@ -116,6 +122,13 @@ public class JobTests : GameHarness
         int before = chain.count();
         Assert.Equal(-17, first.Pos.Y);
         Assert.Equal(25, first.destination.Y);
+        // A cell moves only along the axes where it is off its target.
+        Frames(42);
+        first.destination.Y += 3;
+        Frames(3);
+        Assert.Equal(first.destination, first.Pos);
+        first.destination.Y -= 3;
+        Frames(3);
         Grow(0, 6);
         Assert.Equal(25 + (6 - before) * 42, first.destination.Y);
         Frames(60);
@@ -150,6 +163,10 @@ public class JobTests : GameHarness
         Assert.Equal(10, Defender.score.comboScore);
         Frames(34);
         Assert.Equal(127, hit.color.A);
+        // The frame the faded virus drops out of the list, the viruses after it still move.
+        VirusCell later = Spawn(5, 1);
+        Frames(40);
+        Assert.Equal(-17 + 40, later.Pos.Y);
     }
 
     [Fact]
@@ -311,7 +328,7 @@ public class JobTests : GameHarness
         bool exiting = false;
         game.Exiting += (s, e) => exiting = true;
         Hold(Keys.RightAlt, Keys.Enter);
-        Frames(1);
+        Frames(2);
         Assert.True(VirusAttackGame.Graphics.IsFullScreen);
         Hold(Keys.Escape);
         Frames(1);
