@@ -446,7 +446,7 @@ namespace FullVirusPanic
             {
                 if (minimized)
                 {
-                    if(musicPlaying)
+                    if(musicPlaying && !playerPaused)
                         musicCue.Resume();
                 }
                 minimized = false;
@@ -474,6 +474,7 @@ namespace FullVirusPanic
                 }
                 else
                 {
+                    bgColj = Math.Min(bgColj, 10);
                     if (bgColj > 0)
                     {
                         var brightness = (byte)(255 - bgColj * 10);
@@ -606,7 +607,7 @@ namespace FullVirusPanic
         {
             gameDeactive = false;
 
-            if (musicPlaying)
+            if (musicPlaying && !playerPaused)
                 musicCue.Resume();
             base.OnActivated(sender, args);
         }

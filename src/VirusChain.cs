@@ -112,7 +112,7 @@ namespace FullVirusPanic
             VirusCell[] temp = new VirusCell[vChain.Count];
             // A snapshot is iterated because kill removes cells from vChain during the loop.
             vChain.CopyTo(temp, 0);
-            for (int i = 0; i < vChain.Count; i++)
+            for (int i = 0; i < temp.Length; i++)
             {
                 if (DrawableSprite.intersectRotating(VirusAttackGame.Defender, temp[i]))
                 {
