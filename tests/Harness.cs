@@ -122,6 +122,23 @@ public abstract class GameHarness : IDisposable
     void Stop()
     {
         Hold();
+        // The sounds are freed while their game's OpenAL is up. Left to the static pool or to
+        // finalizers, they would stop or delete the next game's sources and buffers that reuse
+        // their ids.
+        if (game != null)
+        {
+            Sound.Shutdown();
+            foreach (string name in new[] { "musicSoundBank", "musicWaveBank", "musicAudioEngine" })
+                Field<IDisposable>(game, name).Dispose();
+        }
+        Type pool = typeof(SoundEffect).Assembly.GetType("Microsoft.Xna.Framework.Audio.SoundEffectInstancePool");
+        foreach (string name in new[] { "_playingInstances", "_pooledInstances" })
+        {
+            List<SoundEffectInstance> list = (List<SoundEffectInstance>)pool.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            foreach (SoundEffectInstance instance in list.ToArray())
+                instance.Dispose();
+            list.Clear();
+        }
         game?.Dispose();
         game = null;
         // Disposing a game shuts OpenAL down for good unless the sound system is marked new again.

@@ -117,8 +117,10 @@ public class JobTests : GameHarness
         Frames(100);
         Assert.Equal(230, Darkest(100));
 
-        VirusChain chain = VirusSpawner.topRoots[0];
-        VirusCell first = Spawn(0, 0);
+        // A column the random spawns have left empty.
+        int column = Array.FindIndex(VirusSpawner.topRoots, c => c.count() == 0);
+        VirusChain chain = VirusSpawner.topRoots[column];
+        VirusCell first = Spawn(column, 0);
         int before = chain.count();
         Assert.Equal(-17, first.Pos.Y);
         Assert.Equal(25, first.destination.Y);
@@ -129,13 +131,13 @@ public class JobTests : GameHarness
         Assert.Equal(first.destination, first.Pos);
         first.destination.Y -= 3;
         Frames(3);
-        Grow(0, 6);
+        Grow(column, 6);
         Assert.Equal(25 + (6 - before) * 42, first.destination.Y);
         Frames(60);
         Assert.True(VirusAttackGame.dangerVirusIsClose);
         Assert.False(VirusAttackGame.dangerRedPathBlocked);
         Assert.Equal(195, Darkest(60));
-        Grow(0, 7);
+        Grow(column, 7);
         Frames(42);
         Assert.False(VirusAttackGame.dangerVirusIsClose);
         Assert.True(VirusAttackGame.dangerRedPathBlocked);

@@ -197,6 +197,8 @@ public class RuleTests : GameHarness
     public void DefenderFatCycleSlowsSpinLowersTheCapAndRestoresBoth()
     {
         Play();
+        // No virus in the defender's way.
+        VirusAttackGame.virusSpawnRate = int.MaxValue;
         Defender.score.justSizeUp = true;
         Frames(80);
         Assert.Equal(10, Defender.currentFrameNum);
