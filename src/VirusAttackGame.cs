@@ -164,8 +164,8 @@ namespace FullVirusPanic
             graphics = new GraphicsDeviceManager(this);
             graphics.PreferredBackBufferWidth = 800;
             graphics.PreferredBackBufferHeight = 600;
-            // Initialize and LoadGraphicsContent use this manager until LoadGraphicsContent
-            // replaces it with a new one.
+            // Initialize and LoadContent use this manager until LoadContent replaces it with a
+            // new one.
             content = new ContentManager(Services);
 
 
@@ -176,7 +176,7 @@ namespace FullVirusPanic
             Window.BeginScreenDeviceChange(false);
             Window.EndScreenDeviceChange(Window.ScreenDeviceName, graphics.PreferredBackBufferWidth, graphics.PreferredBackBufferHeight);
             // The fonts are built here, before any graphics device content exists.
-            // LoadGraphicsContent must call Reset on each font before it can draw.
+            // LoadContent must call Reset on each font before it can draw.
             settings = new Settings();
             fvpFont36 =new BitmapFont(content, "graphics/font/FVPFont36/FVPFont36.xml");
             fvpFont48 =new BitmapFont(content, "graphics/font/FVPFont48/FVPFont48.xml");
@@ -240,67 +240,58 @@ namespace FullVirusPanic
 
         protected override void LoadContent()
         {
+            // This new manager drops whatever the constructor's manager loaded. Everything
+            // that follows, including the sprites' loadGraphics calls, loads through Content.
+            content = new ContentManager(this.Services);
+            defender.loadGraphics();
+            redBloodCell.loadGraphics();
+
+            //Load my "Virus" graphics here
+            virusTexture[0] = Content.Load<Texture2D>("graphics/VIRUS/virus_1");
+            virusTexture[1] = Content.Load<Texture2D>("graphics/VIRUS/virus_2");
+            virusTexture[2] = Content.Load<Texture2D>("graphics/VIRUS/virus_3");
+            virusTexture[3] = Content.Load<Texture2D>("graphics/VIRUS/virus_4");
+            virusTexture[4] = Content.Load<Texture2D>("graphics/VIRUS/virus_5");
+            virusTexture[5] = Content.Load<Texture2D>("graphics/VIRUS/virus_6");
+            virusTexture[6] = Content.Load<Texture2D>("graphics/VIRUS/virus_7");
+            virusTexture[7] = Content.Load<Texture2D>("graphics/VIRUS/virus_8");
+            virusTexture[8] = Content.Load<Texture2D>("graphics/VIRUS/virus_9");
+            virusTexture[9] = Content.Load<Texture2D>("graphics/virus_dead");
+
+            // The 30 here must match the length of explodingTextureArray. The files are
+            // numbered from 1, hence i + 1.
+            for (int i = 0; i < 30; i++)
             {
-                // This new manager drops whatever the constructor's manager loaded. Everything
-                // that follows, including the sprites' loadGraphics calls, loads through Content.
-                content = new ContentManager(this.Services);
-                defender.loadGraphics();
-                redBloodCell.loadGraphics();
-
-                //Load my "Virus" graphics here
-                virusTexture[0] = Content.Load<Texture2D>("graphics/VIRUS/virus_1");
-                virusTexture[1] = Content.Load<Texture2D>("graphics/VIRUS/virus_2");
-                virusTexture[2] = Content.Load<Texture2D>("graphics/VIRUS/virus_3");
-                virusTexture[3] = Content.Load<Texture2D>("graphics/VIRUS/virus_4");
-                virusTexture[4] = Content.Load<Texture2D>("graphics/VIRUS/virus_5");
-                virusTexture[5] = Content.Load<Texture2D>("graphics/VIRUS/virus_6");
-                virusTexture[6] = Content.Load<Texture2D>("graphics/VIRUS/virus_7");
-                virusTexture[7] = Content.Load<Texture2D>("graphics/VIRUS/virus_8");
-                virusTexture[8] = Content.Load<Texture2D>("graphics/VIRUS/virus_9");
-                virusTexture[9] = Content.Load<Texture2D>("graphics/virus_dead");
-
-                // The 30 here must match the length of explodingTextureArray. The files are
-                // numbered from 1, hence i + 1.
-                for (int i = 0; i < 30; i++)
-                {
-                    explodingTextureArray[i] = Content.Load<Texture2D>("graphics/virusExplode/virus_explode_" + (i + 1));
-                }
-
-                mSpriteBatch = new SpriteBatch(Graphics.GraphicsDevice);
-                backgroundTexture = Content.Load<Texture2D>("graphics/background");
-                titleScreenTexture = Content.Load<Texture2D>("graphics/titleScreen");
-                storyScreenTexture = Content.Load<Texture2D>("graphics/story");
-                instructionScreenTexture = Content.Load<Texture2D>("graphics/instructions");
-                creditScreenTexture = Content.Load<Texture2D>("graphics/credit");
-                gameoverTexture = Content.Load<Texture2D>("graphics/gameover");
-                scorex2Texture = Content.Load<Texture2D>("graphics/scorex2");
-                scorex4Texture = Content.Load<Texture2D>("graphics/scorex4");
-                scorex8Texture = Content.Load<Texture2D>("graphics/scorex8");
-                fontRenderer = XNAFont.LoadFont(
-                graphics.GraphicsDevice,
-                "graphics/font/test.dds.xml",
-                Content.Load<Texture2D>("graphics/font/test"));
-
-                fvpFont36.Reset(graphics.GraphicsDevice);
-                fvpFont48.Reset(graphics.GraphicsDevice);
-                fvpFont48_purple.Reset(graphics.GraphicsDevice);
-                fvpFont48_skyblue.Reset(graphics.GraphicsDevice);
-                fvpFont72_red.Reset(graphics.GraphicsDevice);
-                fvpFont36_yellow.Reset(graphics.GraphicsDevice);
-                
+                explodingTextureArray[i] = Content.Load<Texture2D>("graphics/virusExplode/virus_explode_" + (i + 1));
             }
 
+            mSpriteBatch = new SpriteBatch(Graphics.GraphicsDevice);
+            backgroundTexture = Content.Load<Texture2D>("graphics/background");
+            titleScreenTexture = Content.Load<Texture2D>("graphics/titleScreen");
+            storyScreenTexture = Content.Load<Texture2D>("graphics/story");
+            instructionScreenTexture = Content.Load<Texture2D>("graphics/instructions");
+            creditScreenTexture = Content.Load<Texture2D>("graphics/credit");
+            gameoverTexture = Content.Load<Texture2D>("graphics/gameover");
+            scorex2Texture = Content.Load<Texture2D>("graphics/scorex2");
+            scorex4Texture = Content.Load<Texture2D>("graphics/scorex4");
+            scorex8Texture = Content.Load<Texture2D>("graphics/scorex8");
+            fontRenderer = XNAFont.LoadFont(
+            graphics.GraphicsDevice,
+            "graphics/font/test.dds.xml",
+            Content.Load<Texture2D>("graphics/font/test"));
 
-
+            fvpFont36.Reset(graphics.GraphicsDevice);
+            fvpFont48.Reset(graphics.GraphicsDevice);
+            fvpFont48_purple.Reset(graphics.GraphicsDevice);
+            fvpFont48_skyblue.Reset(graphics.GraphicsDevice);
+            fvpFont72_red.Reset(graphics.GraphicsDevice);
+            fvpFont36_yellow.Reset(graphics.GraphicsDevice);
         }
 
         protected override void UnloadContent()
         {
-            {
-                content.Unload();
-                mSpriteBatch.Dispose();
-            }
-
+            content.Unload();
+            mSpriteBatch.Dispose();
         }
 
         protected override void Update(GameTime gameTime)
