@@ -328,14 +328,14 @@ namespace FullVirusPanic {
             if (charging) {
                 // The green and blue channels fade with charge. At a charge of 10 out of 20 they
                 // are 255 − 127.5, cast to 127, giving pink, and full charge gives pure red.
-                color = new Microsoft.Xna.Framework.Color((byte)255, (byte)(255.0f - (storedCharge / maxCharge * 255.0f)), (byte)(255 - (storedCharge / maxCharge * 255.0f)));
+                color = new Color(255, (byte)(255.0f - (storedCharge / maxCharge * 255.0f)), (byte)(255 - (storedCharge / maxCharge * 255.0f)));
             }
             // Random flashing during a knockback move overrides both the charge colour and the
             // turbo red.
             if (straightMovei < straightMoveDur) {
-                color = new Color((byte)VirusAttackGame.ran.Next(255), (byte)VirusAttackGame.ran.Next(255), (byte)VirusAttackGame.ran.Next(255));
+                color = new Color(VirusAttackGame.ran.Next(255), VirusAttackGame.ran.Next(255), VirusAttackGame.ran.Next(255));
             } else if (score.justTurboBoost && turboi < turboDur) {
-                color = new Microsoft.Xna.Framework.Color((byte)255, (byte)0, (byte)0);
+                color = Color.Red;
             }
 
             CheckBoundaryCollision();

@@ -213,15 +213,15 @@ namespace FullVirusPanic
             int halfWidth = texture.Width/2;
             int halfHeight = texture.Height/2;
 
-            float cos = (float)Math.Cos((double)rotation);
-            float sin = (float)Math.Sin((double)rotation);
+            float cos = (float)Math.Cos(rotation);
+            float sin = (float)Math.Sin(rotation);
 
             
 
             foreach (Point pointInHull in hull)
             {
-                int rotatedX = (int)Math.Round((double)((pointInHull.X - halfWidth) * cos - (pointInHull.Y - halfHeight) * sin));
-                int rotatedY = (int)Math.Round((double)((pointInHull.Y - halfHeight) * cos + (pointInHull.X - halfWidth) * sin));
+                int rotatedX = (int)Math.Round((pointInHull.X - halfWidth) * cos - (pointInHull.Y - halfHeight) * sin);
+                int rotatedY = (int)Math.Round((pointInHull.Y - halfHeight) * cos + (pointInHull.X - halfWidth) * sin);
 
                 if (minX > rotatedX)
                     minX = rotatedX;

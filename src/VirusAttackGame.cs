@@ -629,15 +629,15 @@ namespace FullVirusPanic
                 //Draw my stuff here
                 int x = Window.ClientBounds.Width / 2 - defender.score.ScorePoints.ToString().Length * 25 / 2;
                 int y = Window.ClientBounds.Height / 2 - 26;
-                fvpFont36.DrawString(x,y,new Color((byte)255,(byte)255,(byte)255,(byte)50),defender.score.ScorePoints.ToString());
+                fvpFont36.DrawString(x,y,new Color(255,255,255,50),defender.score.ScorePoints.ToString());
                 redBloodCell.draw();
                 virusList.drawAllVirus();
                 
                 defender.draw();
                 if(defender.currentSpeed>0 && defender.score.comboHitCount>1)
                 {
-                    fvpFont36_yellow.DrawString(10,Window.ClientBounds.Height/2-34-68,new Color((byte)230,(byte)230,(byte)230),defender.score.comboHitCount.ToString()+" hit combo at "+defender.score.multiplyer.ToString()+"X");
-                    fvpFont36_yellow.DrawString(10, Window.ClientBounds.Height / 2 - 34, new Color((byte)230, (byte)230, (byte)230), defender.score.comboScore.ToString());
+                    fvpFont36_yellow.DrawString(10,Window.ClientBounds.Height/2-34-68,new Color(230,230,230),defender.score.comboHitCount.ToString()+" hit combo at "+defender.score.multiplyer.ToString()+"X");
+                    fvpFont36_yellow.DrawString(10, Window.ClientBounds.Height / 2 - 34, new Color(230, 230, 230), defender.score.comboScore.ToString());
                 }
                 // This one-frame flag is consumed here, in Draw, which starts the popup.
                 if (defender.score.justFinishedCombo && defender.score.lastComboHitCount>1)

@@ -147,7 +147,7 @@ namespace FullVirusPanic
                             // tint instead of white, which makes it flash.
                             if ((explodingFramei > 10) && (VirusAttackGame.ran.Next(2) == 0))
                             {
-                                color = new Color((byte)VirusAttackGame.ran.Next(255), (byte)VirusAttackGame.ran.Next(255), (byte)VirusAttackGame.ran.Next(255));
+                                color = new Color(VirusAttackGame.ran.Next(255), VirusAttackGame.ran.Next(255), VirusAttackGame.ran.Next(255));
                             }
                             else
                             {
