@@ -199,7 +199,7 @@ namespace FullVirusPanic {
             keyState = Keyboard.GetState();
 
             if (GameKeyHelper.player1AOnRelease) {
-                clockWise = (clockWise == true) ? clockWise = false : clockWise = true;
+                clockWise = !clockWise;
                 Sound.Play("changedirection");
             }
             if (GameKeyHelper.player1BHeldDown) {
@@ -281,11 +281,9 @@ namespace FullVirusPanic {
 
             }
 
-            float radians = MathHelper.TwoPi;
-
             // This keeps Rotation within one turn in either direction. The result keeps its sign,
             // so values lie in (−2π, 2π).
-            Rotation %= radians;
+            Rotation %= MathHelper.TwoPi;
 
             // While a knockback move runs, the direction stays frozen at the last computed angle,
             // so spinning does not steer the cell. storedCharge is cleared every update so no

@@ -126,9 +126,7 @@ namespace FullVirusPanic
         /// </summary>
         public static bool proximity(DrawableSprite a, DrawableSprite b, float d)
         {
-            float diff;
-            diff = (a.pos - b.pos).Length();
-            return (d > diff);
+            return d > (a.pos - b.pos).Length();
         }
 
 

@@ -18,8 +18,7 @@ namespace FullVirusPanic
 
         public static Cue Play(string name)
         {
-            Cue cue;
-            cue = soundbank.GetCue(name);
+            Cue cue = soundbank.GetCue(name);
             cue.Play();
             return cue;
         }

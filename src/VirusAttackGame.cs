@@ -297,8 +297,7 @@ namespace FullVirusPanic
         protected override void Update(GameTime gameTime)
         {
             // The FPS counter is updated each frame but is never drawn in this class.
-            double Delta = gameTime.ElapsedGameTime.TotalSeconds;
-            Elapsed += Delta;
+            Elapsed += gameTime.ElapsedGameTime.TotalSeconds;
             iFrames++;
             //Every second this if statement stores the number of frames, then resets the frames to zero.
             if (Elapsed >= 1)

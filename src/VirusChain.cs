@@ -43,15 +43,14 @@ namespace FullVirusPanic
         {
             if (!isBroken() && !isFull())
             {
-                float height;
                 // Row height is half the window split into rows, in integer division: a 600 px
                 // window with 7 rows gives 300 / 7 = 42.
-                height = game.Window.ClientBounds.Height / 2 / VirusAttackGame.numOfVirusRowsHalf;
+                float height = game.Window.ClientBounds.Height / 2 / VirusAttackGame.numOfVirusRowsHalf;
                 if (!top)
                 {
                     // A negative height makes a bottom chain spawn below its root and push its
                     // cells upward.
-                    height = -(1*height); //if its a bottom chain, make the height negative
+                    height = -height; //if its a bottom chain, make the height negative
                 }
                 // The new cell starts one row behind the root. Every cell, the new one included,
                 // then has its targets moved one row forward, so the chain slides in by a row.
@@ -90,7 +89,7 @@ namespace FullVirusPanic
                 currentNode.Value.prevDest = currentNode.Value.destination;
                 currentNode.Value.destination = currentNode.Previous.Value.prevDest;
                 currentNode = currentNode.Next;
-            };
+            }
             // Removal waits until after the loop, since the loop starts from v's node.
             vChain.Remove(v);
             v.killself();
