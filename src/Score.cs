@@ -30,7 +30,7 @@ namespace FullVirusPanic
         /// <summary>
         /// One counter per colour, indexed by cell type 0 to 3. Any other type throws.
         /// </summary>
-        int[] typeComboCount = new int[4];
+        int[] typeComboCount = new int[VirusAttackGame.numberOfTypesOfVirus];
 
         public Score()
         {
@@ -88,7 +88,7 @@ namespace FullVirusPanic
                 {
                     highestComboScore = lastComboScore;
                 }
-                for (int t = 0; t < 4; t++) //reset the counters
+                for (int t = 0; t < typeComboCount.Length; t++) //reset the counters
                 {
                     typeComboCount[t] = 0;
                 }

@@ -258,9 +258,8 @@ namespace FullVirusPanic
             virusTexture[8] = Content.Load<Texture2D>("graphics/VIRUS/virus_9");
             virusTexture[9] = Content.Load<Texture2D>("graphics/virus_dead");
 
-            // The 30 here must match the length of explodingTextureArray. The files are
-            // numbered from 1, hence i + 1.
-            for (int i = 0; i < 30; i++)
+            // The files are numbered from 1, hence i + 1.
+            for (int i = 0; i < explodingTextureArray.Length; i++)
             {
                 explodingTextureArray[i] = Content.Load<Texture2D>("graphics/virusExplode/virus_explode_" + (i + 1));
             }
