@@ -148,43 +148,43 @@ namespace FullVirusPanic
                 {
                     if (((data[x + y * texture.Width] & 0xFF000000) >> 24) > 20)
                     {
-                        bool surrounded = false;
+                        bool onOutline = false;
                         if (x < texture.Width - 1 && ((data[x + 1 + y * texture.Width] & 0xFF000000) >> 24) <= 20)
                         {
-                            surrounded = true;
+                            onOutline = true;
                         }
-                        if (!surrounded && x > 0 && ((data[x - 1 + y * texture.Width] & 0xFF000000) >> 24) <= 20)
+                        if (!onOutline && x > 0 && ((data[x - 1 + y * texture.Width] & 0xFF000000) >> 24) <= 20)
                         {
-                            surrounded = true;
+                            onOutline = true;
                         }
-                        if (!surrounded && y > 0 && ((data[x + (y - 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
+                        if (!onOutline && y > 0 && ((data[x + (y - 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
                         {
-                            surrounded = true;
+                            onOutline = true;
                         }
-                        if (!surrounded && y < texture.Height - 1 && ((data[x + (y + 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
+                        if (!onOutline && y < texture.Height - 1 && ((data[x + (y + 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
                         {
-                            surrounded = true;
+                            onOutline = true;
                         }
-                        if (!surrounded && x > 0 && y < texture.Height - 1 && ((data[x - 1 + (y + 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
+                        if (!onOutline && x > 0 && y < texture.Height - 1 && ((data[x - 1 + (y + 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
                         {
-                            surrounded = true;
+                            onOutline = true;
                         }
-                        if (!surrounded && x < texture.Width - 1 && y < texture.Height - 1 && ((data[x + 1 + (y + 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
+                        if (!onOutline && x < texture.Width - 1 && y < texture.Height - 1 && ((data[x + 1 + (y + 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
                         {
-                            surrounded = true;
+                            onOutline = true;
                         }
-                        if (!surrounded && x > 0 && y > 0 && ((data[x - 1 + (y - 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
+                        if (!onOutline && x > 0 && y > 0 && ((data[x - 1 + (y - 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
                         {
-                            surrounded = true;
+                            onOutline = true;
                         }
-                        if (!surrounded && x < texture.Width - 1 && y > 0 && ((data[x + 1 + (y - 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
+                        if (!onOutline && x < texture.Width - 1 && y > 0 && ((data[x + 1 + (y - 1) * texture.Width] & 0xFF000000) >> 24) <= 20)
                         {
-                            surrounded = true;
+                            onOutline = true;
                         }
 
 
                         Point anchor = new Point(x, y);
-                        if (surrounded && !hull.Contains(anchor))
+                        if (onOutline && !hull.Contains(anchor))
                         {
                             hull.Add(anchor);
                         }

@@ -50,12 +50,12 @@ namespace FullVirusPanic
                 justExplodeRed = true;
                 typeComboCount[0] = 0;
             }
-            if (typeComboCount[1] == 6) //blue
+            if (typeComboCount[1] == 6) //violet
             {
                 justSizeUp = true;
                 typeComboCount[1] = 0;
             }
-            if (typeComboCount[2] == 3) //green
+            if (typeComboCount[2] == 3) //gold
             {
                 // Green doubles both the multiplier and the points already earned before this hit
                 // counts. For hits of 10, 10 and then a third green: 20 * 2 + 10 * 2 = 60.
@@ -64,7 +64,7 @@ namespace FullVirusPanic
                 typeComboCount[2] = 0;
                 Sound.Play("combo2"); //play the combo multiplier sound!
             }
-            if (typeComboCount[3] == 5) //yellow
+            if (typeComboCount[3] == 5) //sky blue
             {
                 justTurboBoost = true;
                 typeComboCount[3] = 0;
