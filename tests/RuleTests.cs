@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
-/// <summary>The rules the jobs rest on, grouped by the class that holds them.</summary>
+/// <summary>The rules play rests on, grouped by the class that holds them.</summary>
 public class RuleTests : GameHarness
 {
     [Fact]

@@ -8,8 +8,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
-/// <summary>One test for each job in the job list, through the started game.</summary>
-public class JobTests : GameHarness
+/// <summary>One test for each thing the player does and sees, through the started game.</summary>
+public class PlayTests : GameHarness
 {
     [Fact]
     public void StartOpensTitleAndWritesDefaultSettings()
