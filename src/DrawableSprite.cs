@@ -77,7 +77,7 @@ namespace FullVirusPanic
         /// </summary>
         public static bool intersectRotating(DrawableSprite a, DrawableSprite b)
         {
-                        if (!a.boundingSphere.Intersects(b.boundingSphere))
+            if (!a.boundingSphere.Intersects(b.boundingSphere))
                 return false;
             if (a.updateHull)
                 a.UpdateHull();

@@ -39,8 +39,8 @@ namespace FullVirusPanic
         }
 
         public void startDrawing() {
-                   start=true;
-           }
+            start=true;
+        }
         public void drawFade()
         {
             if (start && i < dur)

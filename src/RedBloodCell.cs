@@ -92,7 +92,7 @@ namespace FullVirusPanic
                 {
                     currentFrameNum = 0;
                 }
-                    texture = textureArray[currentFrameNum];
+                texture = textureArray[currentFrameNum];
             }
         }
         public override void draw()
